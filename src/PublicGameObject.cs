@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Points at a projectile's visual.
+/// </summary>
+public class PublicGameObject : MonoBehaviour
+{
+    public GameObject publicGameObject;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// A projectile trail and the layers its rays hit.
+/// </summary>
+public class RaycastTrail : MonoBehaviour
+{
+    public int mask;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks a scope.
+/// </summary>
+public class ScopeADS : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A seat a player can sit on.
+/// </summary>
+public class Seat : MonoBehaviour
+{
+}

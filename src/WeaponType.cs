@@ -1,0 +1,7 @@
+/// <summary>
+/// Kinds of weapon, for shots sent without position data.
+/// </summary>
+public enum WeaponType
+{
+    Melee,
+}
