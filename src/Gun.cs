@@ -945,7 +945,7 @@ public class Gun : TABGWeapon
             // loop through shoot positions
             for (int m = 0; m < shootPositions.Length; m++)
             {
-                bullets++;
+                bullets--;
                 if ((bool)projectile)
                 {
                     if (Player.localPlayer.input.IsGMode)
