@@ -18,7 +18,7 @@ public class ProjectileHit : MonoBehaviour
 
     public bool isOwner;
 
-    public List<Transform> ignoredRoots = new List<Transform>();
+    private readonly List<Transform> ignoredRoots = new List<Transform>();
 
     public void SetOwnership(bool owner)
     {
