@@ -854,7 +854,7 @@ public class Gun : TABGWeapon
             }
         }
 
-        if (burstsLeft == burst - 1)
+        if (burst > 0 && burstsLeft == burst)
         {
             FirstShotOfBurstEvent.Invoke();
         }
@@ -1175,9 +1175,9 @@ public class Gun : TABGWeapon
         }
 
         // SEND NETWORK
-        if ((bool)player && player != Player.localPlayer)
+        if ((bool)player && player == Player.localPlayer)
         {
-            // Hits are forwarded only when the holder is a player other than the local one.
+            // Hits are forwarded only when the holder is the local player, who owns them.
             player?.networkShootAction?.Invoke(hits.ToArray(), directionWrapper, currentBurstID);
         }
 

@@ -241,14 +241,15 @@ public class GunTests
     }
 
     [Fact]
-    public void Network_ARemoteGunFiresTheReceivedShotAndHandsItOn()
+    public void Network_TheLocalPlayersHitsAreForwardedAndARemoteGunFiresTheReceivedShot()
     {
         Scene scene = Loaded();
         ShootWrapper sent = null;
-        bool localForwarded = false;
-        scene.player.networkShootAction = (hits, received, burstID) => localForwarded = true;
+        ProjectileHit[] localHits = null;
+        scene.player.networkShootAction = (hits, received, burstID) => localHits = hits;
+        List<GameObject> shots = Shots(scene);
         scene.gun.Shoot(scene.player.transform, false, wrapper => sent = wrapper, false, null, false, true);
-        Assert.False(localForwarded);
+        Assert.Same(shots[0], localHits[0].gameObject);
         Assert.Equal((false, true, WeaponType.Melee), (sent.ContainsPositionData, sent.UseWeaponType, sent.WeaponType));
 
         LootDatabase.Instance.GetDataEntry(1).prefab.name = "MGL";
@@ -258,17 +259,19 @@ public class GunTests
         Gun gun = Scene.BuildGun(body, remote);
         gun.networkSyncProjectile = true;
         gun.projectile.AddComponent<ProjectileSyncWatcher>();
-        ProjectileHit[] forwarded = null;
-        remote.networkShootAction = (hits, received, burstID) => forwarded = hits;
+        bool remoteForwarded = false;
+        remote.networkShootAction = (hits, received, burstID) => remoteForwarded = true;
+        GameObject shot = null;
+        gun.SpawnProjectileAction += spawned => shot = spawned;
         scene.Wait(0.2f);
         Assert.Equal((0, true), (gun.bullets, gun.reloading));
 
         var shotFrom = new ShootDirectionWrapper { ContainsPositionData = true, Position = new Vector3(5f, 0f, 0f), Direction = Quaternion.identity, SyncIndex = 42 };
         gun.Shoot(remote.transform, false, wrapper => sent = wrapper, false, shotFrom, false, true);
 
-        GameObject shot = forwarded[0].gameObject;
+        Assert.False(remoteForwarded);
         Assert.Equal(5f, shot.transform.position.x);
-        Assert.False(forwarded[0].isOwner);
+        Assert.False(shot.GetComponent<ProjectileHit>().isOwner);
         Assert.Equal(7, shot.GetComponent<NetworkOwner>().ownerIndex);
         ProjectileSyncWatcher watcher = shot.GetComponent<ProjectileSyncWatcher>();
         Assert.Equal((42, false), (watcher.syncIndex, watcher.drivenHere));
