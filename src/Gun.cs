@@ -218,7 +218,7 @@ public class Gun : TABGWeapon
     private void Awake()
     {
         ShellParticle shell = GetComponentInChildren<ShellParticle>();
-        if ((bool)shell)
+        if (shell)
         {
             shellParticle = shell.GetComponent<ParticleSystem>();
         }
@@ -265,7 +265,7 @@ public class Gun : TABGWeapon
 
         inputHandler = GetComponent<GenericInputHandler>();
 
-        if ((bool)inputHandler)
+        if (inputHandler)
         {
             // A GenericInputHandler makes the gun standalone: holding space fires it, and
             // reloading does not block shots.
@@ -277,7 +277,7 @@ public class Gun : TABGWeapon
     {
         GM_SpawnWeaponAction.instance?.spawnGunAction?.Invoke(this.gameObject);
 
-        if ((bool)m_holdableObject.m_player && bullets == 0 && (bool)m_ammoType)
+        if (m_holdableObject.m_player && bullets == 0 && m_ammoType)
         {
             ReloadGun();
         }
@@ -292,7 +292,7 @@ public class Gun : TABGWeapon
         }
 
         // make muzzle particles bigger for players we don't control
-        if ((bool)m_holdableObject && m_holdableObject.m_player && !m_holdableObject.m_player.m_hasControl.hasControl && muzzlePart != null && muzzlePart[0])
+        if (m_holdableObject && m_holdableObject.m_player && !m_holdableObject.m_player.m_hasControl.hasControl && muzzlePart != null && muzzlePart[0])
         {
             // Only the first muzzle particle is doubled, and only for guns held by players this
             // client does not control.
@@ -336,7 +336,7 @@ public class Gun : TABGWeapon
         if (GetComponentInChildren<ScopeADS>())
         {
             Railing railing = GetComponentInChildren<Railing>(includeInactive: true);
-            if ((bool)railing)
+            if (railing)
             {
                 railing.gameObject.SetActive(value: true);
             }
@@ -344,7 +344,7 @@ public class Gun : TABGWeapon
 
         attachment = GetComponentInChildren<AttachmentStats>();
 
-        if ((bool)attachment)
+        if (attachment)
         {
             damageMultiplier = attachment.damageMultiplier;
             bulletSizeMultiplier = attachment.bulletSizeMultiplier;
@@ -450,7 +450,7 @@ public class Gun : TABGWeapon
 
     public IEnumerator Reload(Player player)
     {
-        if ((bool)m_holdableObject.m_player)
+        if (m_holdableObject.m_player)
         {
             _ = m_holdableObject.m_player.stats.magSizeMultiplier;
         }
@@ -538,7 +538,7 @@ public class Gun : TABGWeapon
         var bulletsWeGotExtra = player.m_inventory.RemoveItem(m_ammoPickup.m_itemIndex, ammo, Pickup.EquipSlots.None);
 
         // call event on reload
-        if ((bool)m_holdableObject && (bool)m_holdableObject.m_player && m_holdableObject.m_player.m_weaponHandler)
+        if (m_holdableObject && m_holdableObject.m_player && m_holdableObject.m_player.m_weaponHandler)
         {
             m_holdableObject.m_player.m_weaponHandler.OnReload(bullets, bulletsInMag);
         }
@@ -560,7 +560,7 @@ public class Gun : TABGWeapon
             m_DoneReloadIngAction();
         }
 
-        if ((bool)m_holdableObject.m_player)
+        if (m_holdableObject.m_player)
         {
             m_holdableObject.m_player.m_player2dSFX.PlayReloadDone(transform.position);
         }
@@ -575,7 +575,7 @@ public class Gun : TABGWeapon
     private int MagSize()
     {
         float multiplier = 1f;
-        if ((bool)m_holdableObject.m_player)
+        if (m_holdableObject.m_player)
         {
             multiplier = m_holdableObject.m_player.stats.magSizeMultiplier;
         }
@@ -662,7 +662,7 @@ public class Gun : TABGWeapon
             m_DoneReloadIngAction();
         }
 
-        if ((bool)m_holdableObject.m_player)
+        if (m_holdableObject.m_player)
         {
             m_holdableObject.m_player.m_player2dSFX.PlayReloadDone(transform.position);
         }
@@ -697,7 +697,7 @@ public class Gun : TABGWeapon
             ReloadGun();
         }
 
-        if (m_holdableObject.isHeld && (bool)m_holdableObject.m_player)
+        if (m_holdableObject.isHeld && m_holdableObject.m_player)
         {
             // Trims a magazine left above capacity, for example after the mag size multiplier
             // drops. A count of exactly 1 is left alone.
@@ -741,7 +741,7 @@ public class Gun : TABGWeapon
             firstShotMultiplier = Mathf.Lerp(firstShotMultiplier, 0f, Time.deltaTime * 5f);
         }
 
-        if ((bool)inputHandler && inputHandler.space)
+        if (inputHandler && inputHandler.space)
         {
             Attack();
         }
@@ -755,7 +755,7 @@ public class Gun : TABGWeapon
     public void Shoot(Transform shooter, bool ADS, Action<ShootWrapper> networkShootAction = null, bool burstShot = false, ShootDirectionWrapper directionWrapper = null, bool forceShoot = false, bool isFirstShot = false, int burstID = -1)
     {
         bool noControl = false;
-        if ((bool)m_holdableObject && (bool)m_holdableObject.m_player)
+        if (m_holdableObject && m_holdableObject.m_player)
         {
             noControl = !m_holdableObject.m_player.m_hasControl.hasControl;
         }
@@ -781,7 +781,7 @@ public class Gun : TABGWeapon
                 return;
             }
 
-            if (bullets <= 0 && (bool)m_ammoType)
+            if (bullets <= 0 && m_ammoType)
             {
                 if (TABGInput.PlayerActions.Instance.Fire.WasPressed)
                 {
@@ -802,7 +802,7 @@ public class Gun : TABGWeapon
             burstsLeft = burst;
         }
 
-        if ((bool)shellParticle)
+        if (shellParticle)
         {
             shellParticle.Play();
         }
@@ -887,16 +887,16 @@ public class Gun : TABGWeapon
         // play all muzzleparticles
         for (int k = 0; k < muzzlePart.Length; k++)
         {
-            if ((bool)muzzlePart[k])
+            if (muzzlePart[k])
             {
                 muzzlePart[k].Play();
             }
         }
 
         bool hasControl = false;
-        if ((bool)m_holdableObject)
+        if (m_holdableObject)
         {
-            if ((bool)m_holdableObject.m_player)
+            if (m_holdableObject.m_player)
             {
                 hasControl = m_holdableObject.m_player.m_hasControl.hasControl;
             }
@@ -946,7 +946,7 @@ public class Gun : TABGWeapon
             for (int m = 0; m < shootPositions.Length; m++)
             {
                 bullets--;
-                if ((bool)projectile)
+                if (projectile)
                 {
                     if (Player.localPlayer.input.IsGMode)
                     {
@@ -969,7 +969,7 @@ public class Gun : TABGWeapon
                     }
 
                     // spawn end of burst projectile if need be
-                    if (burstsLeft == 0 && (bool)lastBurstProjectile)
+                    if (burstsLeft == 0 && lastBurstProjectile)
                     {
                         recoil.projectileMultiplier = projectileRecoilMultiplier;
                         projectileObject = UnityEngine.Object.Instantiate(lastBurstProjectile, position, rotation);
@@ -984,7 +984,7 @@ public class Gun : TABGWeapon
                     // Pulls the projectile 0.05 units back along its forward axis, after
                     // SpawnProjectileAction has run.
                     projectileObject.transform.position += projectileObject.transform.forward * -0.05f;
-                    if ((bool)m_holdableObject.m_player)
+                    if (m_holdableObject.m_player)
                     {
                         // get network owner
                         m_NetworkOwner = m_holdableObject.m_player.GetComponent<NetworkPlayer>();
@@ -1000,21 +1000,21 @@ public class Gun : TABGWeapon
 
                     CountEvent countEvent = projectileObject.GetComponent<CountEvent>();
 
-                    if ((bool)countEvent)
+                    if (countEvent)
                     {
                         countEvent.enabled = true;
                     }
 
                     TrejectoryCalculator trejectoryCalculator = projectileObject.GetComponent<TrejectoryCalculator>();
 
-                    if ((bool)trejectoryCalculator)
+                    if (trejectoryCalculator)
                     {
                         trejectoryCalculator.enabled = true;
                     }
 
                     Pickup pickup = projectileObject.GetComponent<Pickup>();
 
-                    if ((bool)pickup)
+                    if (pickup)
                     {
                         pickup.shouldNotBeCulled = true;
                     }
@@ -1029,7 +1029,7 @@ public class Gun : TABGWeapon
                         hits.Add(projectileHits[index]);
 
                         var moveTransform = projectileHits[index].GetComponent<MoveTransform>();
-                        if ((bool)moveTransform && (bool)m_holdableObject.m_player)
+                        if (moveTransform && m_holdableObject.m_player)
                         {
                             // Scaled on a freshly spawned instance, so the force does not compound
                             // from shot to shot.
@@ -1043,22 +1043,22 @@ public class Gun : TABGWeapon
                         projectileHits[index].bulletBatchSize = shotCount * projectileHits.Length;
                         batchIndex++;
 
-                        if ((bool)attachment)
+                        if (attachment)
                         {
                             PublicGameObject publicGameObject = projectileHits[index].GetComponent<PublicGameObject>();
                             GameObject bulletVisual = null;
-                            if ((bool)publicGameObject)
+                            if (publicGameObject)
                             {
                                 bulletVisual = publicGameObject.publicGameObject;
                             }
 
-                            if ((bool)bulletVisual)
+                            if (bulletVisual)
                             {
-                                if ((bool)attachment.bulletMaterial)
+                                if (attachment.bulletMaterial)
                                 {
                                     MeshRenderer meshRenderer = bulletVisual.GetComponentInChildren<MeshRenderer>();
 
-                                    if ((bool)meshRenderer)
+                                    if (meshRenderer)
                                     {
                                         meshRenderer.sharedMaterial = attachment.bulletMaterial;
                                     }
@@ -1068,7 +1068,7 @@ public class Gun : TABGWeapon
                                 {
                                     BulletTrail colorTrail = bulletVisual.GetComponentInChildren<BulletTrail>();
 
-                                    if ((bool)colorTrail)
+                                    if (colorTrail)
                                     {
                                         colorTrail.SetColor(attachment.trailGradient);
                                     }
@@ -1077,14 +1077,14 @@ public class Gun : TABGWeapon
                                 if (attachment.suppressor)
                                 {
                                     BulletTrail suppressedTrail = bulletVisual.GetComponentInChildren<BulletTrail>();
-                                    if ((bool)suppressedTrail)
+                                    if (suppressedTrail)
                                     {
                                         suppressedTrail.supressed = true;
                                     }
                                 }
                             }
 
-                            if ((bool)attachment.addedEffect)
+                            if (attachment.addedEffect)
                             {
                                 newEffect = UnityEngine.Object.Instantiate(attachment.addedEffect, projectileHits[index].transform.position, projectileHits[index].transform.rotation);
 
@@ -1102,31 +1102,31 @@ public class Gun : TABGWeapon
 
                         // A seated shooter's seat root is ignored so the shot does not hit the
                         // shooter's own seat hierarchy.
-                        if ((bool)player && player.m_sitting.isSeated)
+                        if (player && player.m_sitting.isSeated)
                         {
                             projectileHits[index].AddIgnoredRoot(player.m_sitting.currentSeat.transform.root);
                         }
 
                         RaycastTrail raycastTrail = projectileHits[index].GetComponent<RaycastTrail>();
-                        if ((bool)raycastTrail)
+                        if (raycastTrail)
                         {
                             raycastTrail.mask = -2015477761;
                         }
 
                         BouncyRayCastTrail bouncyTrail = projectileHits[index].GetComponent<BouncyRayCastTrail>();
-                        if ((bool)bouncyTrail)
+                        if (bouncyTrail)
                         {
                             bouncyTrail.mask = -2015477761;
                         }
 
                         RaycastAllTrail raycastAllTrail = projectileHits[index].GetComponent<RaycastAllTrail>();
-                        if ((bool)raycastAllTrail)
+                        if (raycastAllTrail)
                         {
                             raycastAllTrail.mask = -2015477761;
                         }
 
                         SpawnerHolder spawnerHolder = projectileHits[index].GetComponent<SpawnerHolder>();
-                        if ((bool)spawnerHolder && (bool)shooter)
+                        if (spawnerHolder && shooter)
                         {
                             spawnerHolder.spawner = shooter;
                         }
@@ -1162,7 +1162,7 @@ public class Gun : TABGWeapon
                             spreadAmount = spreadCurve.Evaluate(UnityEngine.Random.value) * spreadAmount;
                         }
 
-                        if ((bool)m_holdableObject.m_player)
+                        if (m_holdableObject.m_player)
                         {
                             // The final spread is (curve-scaled base + stats.spreadAdd) ×
                             // stats.spreadMultiplier × firstShotMultiplier × attachment
@@ -1175,21 +1175,21 @@ public class Gun : TABGWeapon
         }
 
         // SEND NETWORK
-        if ((bool)player && player == Player.localPlayer)
+        if (player && player == Player.localPlayer)
         {
             // Hits are forwarded only when the holder is the local player, who owns them.
             player?.networkShootAction?.Invoke(hits.ToArray(), directionWrapper, currentBurstID);
         }
 
         // RECOIL
-        if ((bool)recoil)
+        if (recoil)
         {
             // Recoil, shake and sound happen once per call, however many volleys or barrels fired.
             recoil.AddRecoil(ADS);
         }
 
         // screenshake
-        if ((bool)shake)
+        if (shake)
         {
             if (ADS)
             {
@@ -1203,7 +1203,7 @@ public class Gun : TABGWeapon
 
 
         // SFX
-        if ((bool)sfx)
+        if (sfx)
         {
             if (!supressed)
             {
@@ -1219,7 +1219,7 @@ public class Gun : TABGWeapon
         bullets = Mathf.Clamp(bullets, 0, 100000);
 
         // repaint inventory ammo amount
-        if ((bool)m_holdableObject && (bool)m_holdableObject.m_player)
+        if (m_holdableObject && m_holdableObject.m_player)
         {
             m_holdableObject.m_player.m_inventory.SetWeaponAmmo(weaponSlot, bullets);
         }
