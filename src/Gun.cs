@@ -16,7 +16,7 @@ public class Gun : TABGWeapon
 
     public bool networkSyncProjectile;
 
-    private float healingMultiplierr;
+    private float healingMultiplier;
 
     [HideInInspector]
     public int currentFireMode = 3;
@@ -163,7 +163,7 @@ public class Gun : TABGWeapon
 
     private Action m_OnBurstStartAction;
 
-    private Action m_DoneReloadIngAction;
+    private Action m_DoneReloadingAction;
 
     private Action m_OutOfBulletsAction;
 
@@ -352,7 +352,7 @@ public class Gun : TABGWeapon
             fireRateMultiplier = attachment.fireRateMultiplier;
             bulletSpeedMultiplier = attachment.bulletSpeedMultiplier;
             recoil.hiddenMultiplier = attachment.recoilMultiplier;
-            healingMultiplierr = attachment.healingMultiplier;
+            healingMultiplier = attachment.healingMultiplier;
             supressed = attachment.suppressor;
         }
     }
@@ -555,9 +555,9 @@ public class Gun : TABGWeapon
 
         InventoryUI.RepaintInventory();
 
-        if (m_DoneReloadIngAction != null)
+        if (m_DoneReloadingAction != null)
         {
-            m_DoneReloadIngAction();
+            m_DoneReloadingAction();
         }
 
         if (m_holdableObject.m_player)
@@ -657,9 +657,9 @@ public class Gun : TABGWeapon
 
         InventoryUI.RepaintInventory();
 
-        if (m_DoneReloadIngAction != null)
+        if (m_DoneReloadingAction != null)
         {
-            m_DoneReloadIngAction();
+            m_DoneReloadingAction();
         }
 
         if (m_holdableObject.m_player)
@@ -1094,7 +1094,7 @@ public class Gun : TABGWeapon
 
                         projectileHits[index].damage *= damageMultiplier;
 
-                        projectileHits[index].healingMultiplier = healingMultiplierr;
+                        projectileHits[index].healingMultiplier = healingMultiplier;
 
                         projectileHits[index].gunThatShotMe = base.transform;
 
@@ -1395,7 +1395,7 @@ public class Gun : TABGWeapon
 
     public void AddDoneReloadingAction(Action action)
     {
-        this.m_DoneReloadIngAction += action;
+        this.m_DoneReloadingAction += action;
     }
 
     /// <summary>
@@ -1403,7 +1403,7 @@ public class Gun : TABGWeapon
     /// </summary>
     private void OnDestroy()
     {
-        m_DoneReloadIngAction = null;
+        m_DoneReloadingAction = null;
         m_OutOfBulletsAction = null;
         m_OnShootAction = null;
         m_OnBurstStartAction = null;
