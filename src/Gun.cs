@@ -338,7 +338,7 @@ public class Gun : TABGWeapon
             Railing railing = GetComponentInChildren<Railing>(includeInactive: true);
             if (railing)
             {
-                railing.gameObject.SetActive(value: true);
+                railing.gameObject.SetActive(true);
             }
         }
 
@@ -450,11 +450,6 @@ public class Gun : TABGWeapon
 
     public IEnumerator Reload(Player player)
     {
-        if (m_holdableObject.m_player)
-        {
-            _ = m_holdableObject.m_player.stats.magSizeMultiplier;
-        }
-
         var ammo = player.m_inventory.HowManyExistsInInventoryOfType(m_ammoPickup.m_itemIndex);
 
         // if im taging this item and i grab 2, lowe the amount by 2
@@ -515,7 +510,7 @@ public class Gun : TABGWeapon
         if (ammo > amountNeeded)
         {
             // only take what we need
-            ammo = Mathf.FloorToInt(amountNeeded);
+            ammo = amountNeeded;
         }
 
         // start reloading
@@ -547,7 +542,7 @@ public class Gun : TABGWeapon
         if (bulletsWeGotExtra > 0)
         {
             bullets += bulletsWeGotExtra;
-            player.m_inventory.SetWeaponAmmo(weaponSlot, Mathf.FloorToInt(bullets));
+            player.m_inventory.SetWeaponAmmo(weaponSlot, bullets);
         }
 
         // done reloading
@@ -607,7 +602,7 @@ public class Gun : TABGWeapon
         var amountNeeded = MagSize() - bullets;
         if (amountNeeded > ammo)
         {
-            amountNeeded = (ammo);
+            amountNeeded = ammo;
         }
 
         // play reload sound
@@ -645,7 +640,7 @@ public class Gun : TABGWeapon
         // reload:
 
         // remove ammo we want to use
-        player.m_inventory.RemoveItem(m_ammoPickup.m_itemIndex, (amountNeeded), Pickup.EquipSlots.None);
+        player.m_inventory.RemoveItem(m_ammoPickup.m_itemIndex, amountNeeded, Pickup.EquipSlots.None);
 
         // set current ammo
         bullets += amountNeeded;
@@ -991,10 +986,8 @@ public class Gun : TABGWeapon
 
                         if (m_NetworkOwner != null)
                         {
-                            byte ownerIndex = m_NetworkOwner.Index;
-
                             NetworkOwner networkOwner = projectileObject.AddComponent<NetworkOwner>();
-                            networkOwner.Init(ownerIndex, m_NetworkOwner.transform);
+                            networkOwner.Init(m_NetworkOwner.Index, m_NetworkOwner.transform);
                         }
                     }
 
@@ -1022,7 +1015,7 @@ public class Gun : TABGWeapon
                     // get projectile
                     var projectileHits = projectileObject.GetComponentsInChildren<ProjectileHit>();
 
-                    for (int index = 0; index < projectileHits.Length; index = checked(index + 1))
+                    for (int index = 0; index < projectileHits.Length; index++)
                     {
                         player?.SpawnProjectileFromGunAction?.Invoke(projectileHits[index], this.gameObject);
 
@@ -1096,7 +1089,7 @@ public class Gun : TABGWeapon
 
                         projectileHits[index].healingMultiplier = healingMultiplier;
 
-                        projectileHits[index].gunThatShotMe = base.transform;
+                        projectileHits[index].gunThatShotMe = transform;
 
                         projectileHits[index].SetOwnership(hasControl);
 
